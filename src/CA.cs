@@ -132,12 +132,8 @@ namespace VELVANO
             string containername = temp[1];
             if (!GMCom.SOF_Login(temp[1], "123456"))
             {
-                // A failed login shows the remaining PIN retries and returns without throwing, so
-                // the caller cannot tell it from success.
-                MessageBox.Show("登录失败");
                 int retcount= GMCom.SOF_GetPinRetryCount(temp[1]);
-                MessageBox.Show("剩余密码重试次数 "+ retcount);
-                return;
+                throw new Exception("登录失败，剩余密码重试次数 " + retcount);
             }
             string str2 = GMCom.SOF_ExportUserCert(containername);
         }
