@@ -34,12 +34,13 @@ namespace sof_client_comLib
 
         public string SOF_GetUserList()
         {
-            lastError = KeyPath == null ? 1 : 0;
-            if (KeyPath == null || !File.Exists(KeyPath))
+            string path = KeyPath;
+            lastError = path == null ? 1 : 0;
+            if (path == null || !File.Exists(path))
             {
                 return "";
             }
-            string name = Path.GetFileNameWithoutExtension(KeyPath);
+            string name = Path.GetFileNameWithoutExtension(path);
             return name + "||" + name + "&&&";
         }
 
