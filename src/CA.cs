@@ -49,7 +49,7 @@ namespace VELVANO
                 string resName = string.Format("{0}.{1}", type.Namespace, "ca.bmp");
                 using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resName))
                 {
-                    image = Image.FromStream(stream);
+                    image = new Bitmap(Image.FromStream(stream));
                 }
                 return image;
             }
@@ -130,7 +130,7 @@ namespace VELVANO
             string[] temp = str.Split(new string[] { "&&&" }, StringSplitOptions.RemoveEmptyEntries);
             temp = temp[0].Split(new string[] { "||" }, StringSplitOptions.RemoveEmptyEntries);
             string containername = temp[1];
-            if (!GMCom.SOF_Login(temp[1], "123456"))
+            if (!GMCom.SOF_Login(temp[1], Environment.GetEnvironmentVariable("VELVANO_PIN") ?? "123456"))
             {
                 int retcount= GMCom.SOF_GetPinRetryCount(temp[1]);
                 throw new Exception("登录失败，剩余密码重试次数 " + retcount);
@@ -140,9 +140,11 @@ namespace VELVANO
 
         public string LO_Sign(string data)
         {
-            // Unlike LO_Init, this does not check the list first. An empty list makes temp[0] or
-            // temp[1] throw IndexOutOfRangeException.
             string str = GMCom.SOF_GetUserList();
+            if (str == "")
+            {
+                throw new Exception("枚举失败，未插入key或key内无证书。");
+            }
             string[] temp = str.Split(new string[] { "&&&" }, StringSplitOptions.RemoveEmptyEntries);
             temp = temp[0].Split(new string[] { "||" }, StringSplitOptions.RemoveEmptyEntries);
             string containername = temp[1];
@@ -152,6 +154,10 @@ namespace VELVANO
         public string LO_GetCertData()
         {
             string str = GMCom.SOF_GetUserList();
+            if (str == "")
+            {
+                throw new Exception("枚举失败，未插入key或key内无证书。");
+            }
             string[] temp = str.Split(new string[] { "&&&" }, StringSplitOptions.RemoveEmptyEntries);
             temp = temp[0].Split(new string[] { "||" }, StringSplitOptions.RemoveEmptyEntries);
             string containername = temp[1];

@@ -65,10 +65,9 @@ public class KeyTests
         Assert.Contains("数字证书客户端", Assert.Throws<Exception>(() => ca.LO_Init()).Message);
         Environment.SetEnvironmentVariable("SOF_KEY", "missing.pfx");
         Assert.Contains("枚举失败", Assert.Throws<Exception>(() => ca.LO_Init()).Message);
-        string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
-        string other = Path.Combine(dir, Key);
-        File.WriteAllBytes(other, new X509Certificate2(Key, "123456", X509KeyStorageFlags.Exportable).Export(X509ContentType.Pkcs12, "654321"));
-        Environment.SetEnvironmentVariable("SOF_KEY", other);
+        Environment.SetEnvironmentVariable("SOF_KEY", Key);
+        Environment.SetEnvironmentVariable("VELVANO_PIN", "654321");
         Assert.Equal("登录失败，剩余密码重试次数 9", Assert.Throws<Exception>(() => ca.LO_Init()).Message);
+        Environment.SetEnvironmentVariable("VELVANO_PIN", null);
     }
 }
