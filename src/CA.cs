@@ -135,7 +135,7 @@ namespace VELVANO
                 int retcount= GMCom.SOF_GetPinRetryCount(temp[1]);
                 throw new Exception("登录失败，剩余密码重试次数 " + retcount);
             }
-            string str2 = GMCom.SOF_ExportUserCert(containername);
+            GMCom.SOF_ExportUserCert(containername);
         }
 
         public string LO_Sign(string data)
