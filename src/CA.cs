@@ -42,16 +42,14 @@ namespace VELVANO
         {
             get
             {
-                Image image = null;
                 Type type = MethodBase.GetCurrentMethod().DeclaringType;
                 // The resource name is built from the namespace, so it resolves to
                 // "VELVANO.ca.bmp" and breaks if the namespace changes.
                 string resName = string.Format("{0}.{1}", type.Namespace, "ca.bmp");
                 using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resName))
                 {
-                    image = new Bitmap(Image.FromStream(stream));
+                    return new Bitmap(Image.FromStream(stream));
                 }
-                return image;
             }
         }
 
